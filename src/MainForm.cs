@@ -330,9 +330,11 @@ namespace Notices
             addMenuItem.Name = StringDecoder.bp("");
             addMenuItem.Size = new Size(117, 22);
             addMenuItem.Text = StringDecoder.bp("BŦɥ");
+            addMenuItem.Click += (sender, e) => textBox1_KeyUp(sender, new KeyEventArgs(Keys.Return));
             removeMenuItem.Name = StringDecoder.bp("");
             removeMenuItem.Size = new Size(117, 22);
             removeMenuItem.Text = StringDecoder.bp("");
+            removeMenuItem.Click += (sender, e) => listView2_KeyUp(sender, new KeyEventArgs(Keys.Delete));
             patternTextBox.AcceptsReturn = true;
             patternTextBox.AcceptsTab = true;
             patternTextBox.Location = new Point(853, 12);
