@@ -58,14 +58,23 @@ namespace Notices
         {
             try
             {
-                droppedPaths = ((string[])e.Data.GetData(DataFormats.FileDrop, true));
+                string[] droppedPaths = ((string[])e.Data.GetData(DataFormats.FileDrop, true));
                 for (int i = 0; i < droppedPaths.Length; i++)
                 {
                     if (Directory.Exists(droppedPaths[i]))
                     {
                         for (int j = 0; j < patternsListView.Items.Count; j++)
                         {
-                            List<string> list = new List<string>(Directory.EnumerateFiles(droppedPaths[i], patternsListView.Items[j].Text, patternsListView.Items[j].Checked ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly));
+                            List<string> list;
+                            try
+                            {
+                                list = new List<string>(Directory.EnumerateFiles(droppedPaths[i], patternsListView.Items[j].Text, patternsListView.Items[j].Checked ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly));
+                            }
+                            catch (Exception ex)
+                            {
+                                MessageBox.Show(ex.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                                continue;
+                            }
                             Application.DoEvents();
                             progressBar.Maximum = 0;
                             progressBar.Maximum = list.Count;
@@ -91,8 +100,9 @@ namespace Notices
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
         }
 
