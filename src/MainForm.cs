@@ -49,12 +49,12 @@ namespace Notices
             toolTip.SetToolTip(clearButton, StringDecoder.bp(""));
         }
 
-        private void Form1_DragEnter(object sender, DragEventArgs e)
+        private void filesListView_DragEnter(object sender, DragEventArgs e)
         {
             e.Effect = DragDropEffects.All;
         }
 
-        private void Form1_DragDrop(object sender, DragEventArgs e)
+        private void filesListView_DragDrop(object sender, DragEventArgs e)
         {
             try
             {
@@ -106,11 +106,11 @@ namespace Notices
             }
         }
 
-        private void listView1_SelectedIndexChanged(object sender, EventArgs e)
+        private void filesListView_SelectedIndexChanged(object sender, EventArgs e)
         {
         }
 
-        private void textBox1_KeyUp(object sender, KeyEventArgs e)
+        private void patternTextBox_KeyUp(object sender, KeyEventArgs e)
         {
             if (patternTextBox.Text != StringDecoder.bp(""))
             {
@@ -121,7 +121,7 @@ namespace Notices
             }
         }
 
-        private void listView2_KeyUp(object sender, KeyEventArgs e)
+        private void patternsListView_KeyUp(object sender, KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Delete)
             {
@@ -132,7 +132,7 @@ namespace Notices
             }
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void addRulesButton_Click(object sender, EventArgs e)
         {
             if (filesListView.Items.Count < 1)
             {
@@ -198,7 +198,7 @@ namespace Notices
             }
         }
 
-        private void button2_Click(object sender, EventArgs e)
+        private void clearButton_Click(object sender, EventArgs e)
         {
             if (filesListView.Items.Count < 1)
             {
@@ -214,7 +214,7 @@ namespace Notices
             }
         }
 
-        private void listView3_KeyUp(object sender, KeyEventArgs e)
+        private void filesListView_KeyUp(object sender, KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Delete)
             {
@@ -225,12 +225,12 @@ namespace Notices
             }
         }
 
-        private void checkBox1_CheckedChanged(object sender, EventArgs e)
+        private void disableTipsCheckBox_CheckedChanged(object sender, EventArgs e)
         {
             toolTip.Active = !disableTipsCheckBox.Checked;
         }
 
-        private void button4_Click(object sender, EventArgs e)
+        private void noticeButton_Click(object sender, EventArgs e)
         {
             NoticeDialog noticeDialog = new NoticeDialog();
             noticeDialog.ShowDialog(this);
@@ -281,7 +281,7 @@ namespace Notices
             addRulesButton.TabIndex = 0;
             addRulesButton.Text = StringDecoder.bp("BŦɥ");
             addRulesButton.UseVisualStyleBackColor = true;
-            addRulesButton.Click += new EventHandler(button1_Click);
+            addRulesButton.Click += new EventHandler(addRulesButton_Click);
             filesListView.AllowDrop = true;
             ListView.ColumnHeaderCollection fileColumns = filesListView.Columns;
             ColumnHeader[] array = new ColumnHeader[2];
@@ -297,10 +297,10 @@ namespace Notices
             filesListView.TabIndex = 2;
             filesListView.UseCompatibleStateImageBehavior = false;
             filesListView.View = View.Details;
-            filesListView.SelectedIndexChanged += new EventHandler(listView1_SelectedIndexChanged);
-            filesListView.DragDrop += new DragEventHandler(Form1_DragDrop);
-            filesListView.DragEnter += new DragEventHandler(Form1_DragEnter);
-            filesListView.KeyUp += new KeyEventHandler(listView3_KeyUp);
+            filesListView.SelectedIndexChanged += new EventHandler(filesListView_SelectedIndexChanged);
+            filesListView.DragDrop += new DragEventHandler(filesListView_DragDrop);
+            filesListView.DragEnter += new DragEventHandler(filesListView_DragEnter);
+            filesListView.KeyUp += new KeyEventHandler(filesListView_KeyUp);
             nameColumn.Text = StringDecoder.bp("");
             nameColumn.Width = 124;
             pathColumn.Text = StringDecoder.bp("");
@@ -327,7 +327,7 @@ namespace Notices
             patternsListView.TabIndex = 3;
             patternsListView.UseCompatibleStateImageBehavior = false;
             patternsListView.View = View.Details;
-            patternsListView.KeyUp += new KeyEventHandler(listView2_KeyUp);
+            patternsListView.KeyUp += new KeyEventHandler(patternsListView_KeyUp);
             patternColumn.Text = StringDecoder.bp("");
             patternColumn.Width = 68;
             ToolStripItemCollection menuItems = patternsContextMenu.Items;
@@ -340,18 +340,18 @@ namespace Notices
             addMenuItem.Name = StringDecoder.bp("");
             addMenuItem.Size = new Size(117, 22);
             addMenuItem.Text = StringDecoder.bp("BŦɥ");
-            addMenuItem.Click += (sender, e) => textBox1_KeyUp(sender, new KeyEventArgs(Keys.Return));
+            addMenuItem.Click += (sender, e) => patternTextBox_KeyUp(sender, new KeyEventArgs(Keys.Return));
             removeMenuItem.Name = StringDecoder.bp("");
             removeMenuItem.Size = new Size(117, 22);
             removeMenuItem.Text = StringDecoder.bp("");
-            removeMenuItem.Click += (sender, e) => listView2_KeyUp(sender, new KeyEventArgs(Keys.Delete));
+            removeMenuItem.Click += (sender, e) => patternsListView_KeyUp(sender, new KeyEventArgs(Keys.Delete));
             patternTextBox.AcceptsReturn = true;
             patternTextBox.AcceptsTab = true;
             patternTextBox.Location = new Point(853, 12);
             patternTextBox.Name = StringDecoder.bp("");
             patternTextBox.Size = new Size(80, 20);
             patternTextBox.TabIndex = 5;
-            patternTextBox.KeyUp += new KeyEventHandler(textBox1_KeyUp);
+            patternTextBox.KeyUp += new KeyEventHandler(patternTextBox_KeyUp);
             rulesGroupBox.Controls.Add(outboundCheckBox);
             rulesGroupBox.Controls.Add(inboundCheckBox);
             rulesGroupBox.Controls.Add(clearButton);
@@ -398,7 +398,7 @@ namespace Notices
             clearButton.TabIndex = 0;
             clearButton.Text = StringDecoder.bp("IťɭͦѴԥوݪࡱॵ");
             clearButton.UseVisualStyleBackColor = true;
-            clearButton.Click += new EventHandler(button2_Click);
+            clearButton.Click += new EventHandler(clearButton_Click);
             disableTipsCheckBox.AutoSize = true;
             disableTipsCheckBox.Location = new Point(857, 335);
             disableTipsCheckBox.Name = StringDecoder.bp("");
@@ -406,14 +406,14 @@ namespace Notices
             disableTipsCheckBox.TabIndex = 8;
             disableTipsCheckBox.Text = StringDecoder.bp("");
             disableTipsCheckBox.UseVisualStyleBackColor = true;
-            disableTipsCheckBox.CheckedChanged += new EventHandler(checkBox1_CheckedChanged);
+            disableTipsCheckBox.CheckedChanged += new EventHandler(disableTipsCheckBox_CheckedChanged);
             noticeButton.Location = new Point(928, 336);
             noticeButton.Name = StringDecoder.bp("");
             noticeButton.Size = new Size(17, 20);
             noticeButton.TabIndex = 9;
             noticeButton.Text = StringDecoder.bp(">");
             noticeButton.UseVisualStyleBackColor = true;
-            noticeButton.Click += new EventHandler(button4_Click);
+            noticeButton.Click += new EventHandler(noticeButton_Click);
             AllowDrop = true;
             AutoScaleDimensions = new SizeF(6f, 13f);
             AutoScaleMode = AutoScaleMode.Font;
