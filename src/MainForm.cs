@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;
 using System.Collections.Generic;
-using FirewallInterop;
+using NetFwTypeLib;
 
 namespace Notices
 {
@@ -161,15 +161,15 @@ namespace Notices
                         {
                             Application.DoEvents();
                             progressBar.PerformStep();
-                            IFirewallRule firewallRule = (IFirewallRule)Activator.CreateInstance(Type.GetTypeFromProgID(StringDecoder.bp("")));
-                            firewallRule.Direction = RuleDirection.NET_FW_RULE_DIR_IN;
-                            firewallRule.Action = RuleAction.NET_FW_ACTION_BLOCK;
+                            INetFwRule firewallRule = (INetFwRule)Activator.CreateInstance(Type.GetTypeFromProgID(StringDecoder.bp("")));
+                            firewallRule.Direction = NET_FW_RULE_DIRECTION_.NET_FW_RULE_DIR_IN;
+                            firewallRule.Action = NET_FW_ACTION_.NET_FW_ACTION_BLOCK;
                             firewallRule.Description = filesListView.Items[i].Text;
                             firewallRule.ApplicationName = filesListView.Items[i].SubItems[1].Text;
                             firewallRule.Enabled = true;
                             firewallRule.InterfaceTypes = StringDecoder.bp("BŮɭ");
                             firewallRule.Name = filesListView.Items[i].Text;
-                            ((IFirewallPolicy)Activator.CreateInstance(Type.GetTypeFromProgID(StringDecoder.bp("")))).Rules.Add(firewallRule);
+                            ((INetFwPolicy2)Activator.CreateInstance(Type.GetTypeFromProgID(StringDecoder.bp("")))).Rules.Add(firewallRule);
                         }
                     }
                     if (outboundCheckBox.Checked)
@@ -182,15 +182,15 @@ namespace Notices
                         {
                             Application.DoEvents();
                             progressBar.PerformStep();
-                            IFirewallRule firewallRule2 = (IFirewallRule)Activator.CreateInstance(Type.GetTypeFromProgID(StringDecoder.bp("")));
-                            firewallRule2.Direction = RuleDirection.NET_FW_RULE_DIR_OUT;
-                            firewallRule2.Action = RuleAction.NET_FW_ACTION_BLOCK;
+                            INetFwRule firewallRule2 = (INetFwRule)Activator.CreateInstance(Type.GetTypeFromProgID(StringDecoder.bp("")));
+                            firewallRule2.Direction = NET_FW_RULE_DIRECTION_.NET_FW_RULE_DIR_OUT;
+                            firewallRule2.Action = NET_FW_ACTION_.NET_FW_ACTION_BLOCK;
                             firewallRule2.Description = filesListView.Items[k].Text;
                             firewallRule2.ApplicationName = filesListView.Items[k].SubItems[1].Text;
                             firewallRule2.Enabled = true;
                             firewallRule2.InterfaceTypes = StringDecoder.bp("BŮɭ");
                             firewallRule2.Name = filesListView.Items[k].Text;
-                            ((IFirewallPolicy)Activator.CreateInstance(Type.GetTypeFromProgID(StringDecoder.bp("")))).Rules.Add(firewallRule2);
+                            ((INetFwPolicy2)Activator.CreateInstance(Type.GetTypeFromProgID(StringDecoder.bp("")))).Rules.Add(firewallRule2);
                         }
                     }
                     MessageBox.Show(StringDecoder.bp(""), StringDecoder.bp(""), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);

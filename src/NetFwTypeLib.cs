@@ -1,20 +1,22 @@
+// The members of the Windows Firewall type library (hnetcfg.dll) that MainForm calls, declared
+// here because the dotnet SDK cannot import a COM reference.
 using System.Runtime.InteropServices;
 
-namespace FirewallInterop
+namespace NetFwTypeLib
 {
-    public enum RuleDirection
+    public enum NET_FW_RULE_DIRECTION_
     {
         NET_FW_RULE_DIR_IN = 1,
         NET_FW_RULE_DIR_OUT = 2
     }
 
-    public enum RuleAction
+    public enum NET_FW_ACTION_
     {
         NET_FW_ACTION_BLOCK = 0
     }
 
     [ComImport, Guid("AF230D27-BABA-4E42-ACED-F524F22CFCE2"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
-    public interface IFirewallRule
+    public interface INetFwRule
     {
         [DispId(1)]
         string Name { get; set; }
@@ -26,7 +28,7 @@ namespace FirewallInterop
         string ApplicationName { get; set; }
 
         [DispId(11)]
-        RuleDirection Direction { get; set; }
+        NET_FW_RULE_DIRECTION_ Direction { get; set; }
 
         [DispId(13)]
         string InterfaceTypes { get; set; }
@@ -35,20 +37,20 @@ namespace FirewallInterop
         bool Enabled { get; set; }
 
         [DispId(18)]
-        RuleAction Action { get; set; }
+        NET_FW_ACTION_ Action { get; set; }
     }
 
     [ComImport, Guid("9C4C6277-5027-441E-AFAE-CA1F542DA009"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
-    public interface IFirewallRules
+    public interface INetFwRules
     {
         [DispId(2)]
-        void Add(IFirewallRule rule);
+        void Add(INetFwRule rule);
     }
 
     [ComImport, Guid("98325047-C671-4174-8D81-DEFCD3F03186"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
-    public interface IFirewallPolicy
+    public interface INetFwPolicy2
     {
         [DispId(7)]
-        IFirewallRules Rules { get; }
+        INetFwRules Rules { get; }
     }
 }
