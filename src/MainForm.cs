@@ -10,7 +10,6 @@ namespace Notices
 {
     public class MainForm : Form
     {
-        private string[] droppedPaths;
         private IContainer components;
         private Button addRulesButton;
         private ListView filesListView;
@@ -58,7 +57,7 @@ namespace Notices
         {
             try
             {
-                string[] droppedPaths = ((string[])e.Data.GetData(DataFormats.FileDrop, true));
+                string[] droppedPaths = (string[])e.Data.GetData(DataFormats.FileDrop, true);
                 for (int i = 0; i < droppedPaths.Length; i++)
                 {
                     if (Directory.Exists(droppedPaths[i]))
@@ -146,8 +145,7 @@ namespace Notices
                 }
                 else
                 {
-                    DialogResult dialogResult = MessageBox.Show(StringDecoder.bp(""), StringDecoder.bp(""), MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
-                    if (dialogResult == DialogResult.No)
+                    if (MessageBox.Show(StringDecoder.bp(""), StringDecoder.bp(""), MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.No)
                     {
                         return;
                     }
@@ -206,8 +204,7 @@ namespace Notices
             }
             else
             {
-                DialogResult dialogResult = MessageBox.Show(StringDecoder.bp(""), StringDecoder.bp(""), MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
-                if (dialogResult == DialogResult.Yes)
+                if (MessageBox.Show(StringDecoder.bp(""), StringDecoder.bp(""), MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes)
                 {
                     filesListView.Items.Clear();
                 }
@@ -232,8 +229,7 @@ namespace Notices
 
         private void noticeButton_Click(object sender, EventArgs e)
         {
-            NoticeDialog noticeDialog = new NoticeDialog();
-            noticeDialog.ShowDialog(this);
+            new NoticeDialog().ShowDialog(this);
         }
 
         protected override void Dispose(bool disposing)
@@ -283,11 +279,7 @@ namespace Notices
             addRulesButton.UseVisualStyleBackColor = true;
             addRulesButton.Click += new EventHandler(addRulesButton_Click);
             filesListView.AllowDrop = true;
-            ListView.ColumnHeaderCollection fileColumns = filesListView.Columns;
-            ColumnHeader[] array = new ColumnHeader[2];
-            array[0] = nameColumn;
-            array[1] = pathColumn;
-            fileColumns.AddRange(array);
+            filesListView.Columns.AddRange(new ColumnHeader[] { nameColumn, pathColumn });
             filesListView.FullRowSelect = true;
             filesListView.GridLines = true;
             filesListView.HideSelection = false;
@@ -306,20 +298,13 @@ namespace Notices
             pathColumn.Text = StringDecoder.bp("");
             pathColumn.Width = 698;
             patternsListView.CheckBoxes = true;
-            ListView.ColumnHeaderCollection patternColumns = patternsListView.Columns;
-            ColumnHeader[] array2 = new ColumnHeader[1];
-            array2[0] = patternColumn;
-            patternColumns.AddRange(array2);
+            patternsListView.Columns.AddRange(new ColumnHeader[] { patternColumn });
             patternsListView.ContextMenuStrip = patternsContextMenu;
             patternsListView.FullRowSelect = true;
             patternsListView.GridLines = true;
             listViewItem.StateImageIndex = 0;
             listViewItem2.StateImageIndex = 0;
-            ListView.ListViewItemCollection patternItems = patternsListView.Items;
-            ListViewItem[] array3 = new ListViewItem[2];
-            array3[0] = listViewItem;
-            array3[1] = listViewItem2;
-            patternItems.AddRange(array3);
+            patternsListView.Items.AddRange(new ListViewItem[] { listViewItem, listViewItem2 });
             patternsListView.LabelEdit = true;
             patternsListView.Location = new Point(853, 38);
             patternsListView.Name = StringDecoder.bp("");
@@ -330,11 +315,7 @@ namespace Notices
             patternsListView.KeyUp += new KeyEventHandler(patternsListView_KeyUp);
             patternColumn.Text = StringDecoder.bp("");
             patternColumn.Width = 68;
-            ToolStripItemCollection menuItems = patternsContextMenu.Items;
-            ToolStripItem[] array4 = new ToolStripItem[2];
-            array4[0] = addMenuItem;
-            array4[1] = removeMenuItem;
-            menuItems.AddRange(array4);
+            patternsContextMenu.Items.AddRange(new ToolStripItem[] { addMenuItem, removeMenuItem });
             patternsContextMenu.Name = StringDecoder.bp("");
             patternsContextMenu.Size = new Size(118, 48);
             addMenuItem.Name = StringDecoder.bp("");
