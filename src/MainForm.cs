@@ -64,10 +64,10 @@ namespace Notices
                     {
                         for (int j = 0; j < patternsListView.Items.Count; j++)
                         {
-                            List<string> list;
+                            List<string> files;
                             try
                             {
-                                list = new List<string>(Directory.EnumerateFiles(droppedPaths[i], patternsListView.Items[j].Text, patternsListView.Items[j].Checked ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly));
+                                files = new List<string>(Directory.EnumerateFiles(droppedPaths[i], patternsListView.Items[j].Text, patternsListView.Items[j].Checked ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly));
                             }
                             catch (Exception ex)
                             {
@@ -76,14 +76,14 @@ namespace Notices
                             }
                             Application.DoEvents();
                             progressBar.Maximum = 0;
-                            progressBar.Maximum = list.Count;
+                            progressBar.Maximum = files.Count;
                             progressBar.Step = 1;
                             progressBar.Value = 0;
-                            foreach (string current in list)
+                            foreach (string file in files)
                             {
                                 ListViewItem listViewItem = new ListViewItem();
-                                listViewItem.Text = StringDecoder.bp("") + current.Substring(current.LastIndexOf(StringDecoder.bp("]")) + 1);
-                                listViewItem.SubItems.Add(current);
+                                listViewItem.Text = StringDecoder.bp("") + file.Substring(file.LastIndexOf(StringDecoder.bp("]")) + 1);
+                                listViewItem.SubItems.Add(file);
                                 filesListView.Items.Add(listViewItem);
                                 progressBar.PerformStep();
                                 Application.DoEvents();
@@ -92,10 +92,10 @@ namespace Notices
                     }
                     else
                     {
-                        ListViewItem listViewItem2 = new ListViewItem();
-                        listViewItem2.Text = StringDecoder.bp("") + droppedPaths[i].Substring(droppedPaths[i].LastIndexOf(StringDecoder.bp("]")) + 1);
-                        listViewItem2.SubItems.Add(droppedPaths[i]);
-                        filesListView.Items.Add(listViewItem2);
+                        ListViewItem listViewItem = new ListViewItem();
+                        listViewItem.Text = StringDecoder.bp("") + droppedPaths[i].Substring(droppedPaths[i].LastIndexOf(StringDecoder.bp("]")) + 1);
+                        listViewItem.SubItems.Add(droppedPaths[i]);
+                        filesListView.Items.Add(listViewItem);
                     }
                 }
             }
@@ -176,19 +176,19 @@ namespace Notices
                         progressBar.Maximum = filesListView.Items.Count;
                         progressBar.Step = 1;
                         progressBar.Value = 0;
-                        for (int k = 0; k < filesListView.Items.Count; k++)
+                        for (int i = 0; i < filesListView.Items.Count; i++)
                         {
                             Application.DoEvents();
                             progressBar.PerformStep();
-                            INetFwRule firewallRule2 = (INetFwRule)Activator.CreateInstance(Type.GetTypeFromProgID(StringDecoder.bp("")));
-                            firewallRule2.Direction = NET_FW_RULE_DIRECTION_.NET_FW_RULE_DIR_OUT;
-                            firewallRule2.Action = NET_FW_ACTION_.NET_FW_ACTION_BLOCK;
-                            firewallRule2.Description = filesListView.Items[k].Text;
-                            firewallRule2.ApplicationName = filesListView.Items[k].SubItems[1].Text;
-                            firewallRule2.Enabled = true;
-                            firewallRule2.InterfaceTypes = StringDecoder.bp("BŮɭ");
-                            firewallRule2.Name = filesListView.Items[k].Text;
-                            ((INetFwPolicy2)Activator.CreateInstance(Type.GetTypeFromProgID(StringDecoder.bp("")))).Rules.Add(firewallRule2);
+                            INetFwRule firewallRule = (INetFwRule)Activator.CreateInstance(Type.GetTypeFromProgID(StringDecoder.bp("")));
+                            firewallRule.Direction = NET_FW_RULE_DIRECTION_.NET_FW_RULE_DIR_OUT;
+                            firewallRule.Action = NET_FW_ACTION_.NET_FW_ACTION_BLOCK;
+                            firewallRule.Description = filesListView.Items[i].Text;
+                            firewallRule.ApplicationName = filesListView.Items[i].SubItems[1].Text;
+                            firewallRule.Enabled = true;
+                            firewallRule.InterfaceTypes = StringDecoder.bp("BŮɭ");
+                            firewallRule.Name = filesListView.Items[i].Text;
+                            ((INetFwPolicy2)Activator.CreateInstance(Type.GetTypeFromProgID(StringDecoder.bp("")))).Rules.Add(firewallRule);
                         }
                     }
                     MessageBox.Show(StringDecoder.bp(""), StringDecoder.bp(""), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -247,7 +247,7 @@ namespace Notices
         private void InitializeComponent()
         {
             components = new Container();
-            ListViewItem listViewItem = new ListViewItem(StringDecoder.bp("/ĪɆ͚ф"));
+            ListViewItem listViewItem1 = new ListViewItem(StringDecoder.bp("/ĪɆ͚ф"));
             ListViewItem listViewItem2 = new ListViewItem(StringDecoder.bp("/Īɇ͎э"));
             ComponentResourceManager componentResourceManager = new ComponentResourceManager(typeof(MainForm));
             addRulesButton = new Button();
@@ -302,9 +302,9 @@ namespace Notices
             patternsListView.ContextMenuStrip = patternsContextMenu;
             patternsListView.FullRowSelect = true;
             patternsListView.GridLines = true;
-            listViewItem.StateImageIndex = 0;
+            listViewItem1.StateImageIndex = 0;
             listViewItem2.StateImageIndex = 0;
-            patternsListView.Items.AddRange(new ListViewItem[] { listViewItem, listViewItem2 });
+            patternsListView.Items.AddRange(new ListViewItem[] { listViewItem1, listViewItem2 });
             patternsListView.LabelEdit = true;
             patternsListView.Location = new Point(853, 38);
             patternsListView.Name = StringDecoder.bp("");
